@@ -26,7 +26,7 @@ namespace Example
                 object registros = knmIpcon.AS_GetRecords("clientes", -1, out recsOut, 0, "SELECT * FROM clientes", ref pParams, ref ownerData);
                 Console.WriteLine("AS_GetRecords: " + registros + " (" + recsOut + ")");
                 rt = knmIpcon.EjecutarSQL(new object[] { "UPDATE clientes SET activo = ? WHERE id = ?", 1, 7 }, out pDataOUT, out pStError);
-                Console.WriteLine("EjecutarSQL: " + rt + " " + pStError);
+                Console.WriteLine("EjecutarSQL: " + rt + " " + string.Join(", ", (object[])pDataOUT) + " " + pStError);
                 Console.WriteLine("BuscarFechaServidor: " + knmIpcon.BuscarFechaServidor());
             }
         }

@@ -58,11 +58,13 @@ namespace KNmIpconBD.Tests
         [Fact]
         public void Set_Appserver_points_later_calls_at_the_host_and_port()
         {
-            string otroPuerto = PuertoLibre();
-            host.Abort();
-            host = AppServer.AppServer.Abrir(otroPuerto);
-            knmIpcon.Set_Appserver("localhost", otroPuerto);
             Login();
+            string otroPuerto = PuertoLibre();
+            ServiceHost otroHost = AppServer.AppServer.Abrir(otroPuerto);
+            knmIpcon.Set_Appserver("localhost", otroPuerto);
+            Exception ex = Record.Exception(() => knmIpcon.AS_GetProviderNames());
+            otroHost.Abort();
+            Assert.Equal("La sesion no ha ingresado: llame primero a ProgramLogin", ex.Message);
         }
 
         [Fact]
@@ -80,7 +82,7 @@ namespace KNmIpconBD.Tests
         public void AS_GetProviderNames_returns_the_answer()
         {
             Login();
-            Assert.Equal("ana@# ", knmIpcon.AS_GetProviderNames());
+            Assert.Equal("ana@#", knmIpcon.AS_GetProviderNames());
         }
 
         [Fact]
@@ -164,7 +166,7 @@ namespace KNmIpconBD.Tests
         {
             Login();
             knmIpcon.ActualizarSalidas("P01");
-            Assert.Equal("ana@#P01 ", knmIpcon.AS_GetProviderNames());
+            Assert.Equal("ana@#P01", knmIpcon.AS_GetProviderNames());
         }
 
         [Fact]
@@ -188,7 +190,7 @@ namespace KNmIpconBD.Tests
         {
             Login();
             knmIpcon.AsignaEmpresa(new object[] { "E1" });
-            Assert.Equal("ana@E1# ", knmIpcon.AS_GetProviderNames());
+            Assert.Equal("ana@E1#", knmIpcon.AS_GetProviderNames());
         }
 
         [Fact]
@@ -198,8 +200,8 @@ namespace KNmIpconBD.Tests
             object pDataOUT;
             string pStError;
             Assert.Equal(2, knmIpcon.EjecutarSQL(new object[] { "SELECT ?", 7 }, out pDataOUT, out pStError));
-            Assert.Equal(new object[] { "SELECT ?", 7 }, pDataOUT);
-            Assert.Equal("ana@# \"SELECT ?\" 7", pStError);
+            Assert.Equal(new object[] { "ana@# \"SELECT ?\" 7" }, pDataOUT);
+            Assert.Equal("ana@#", pStError);
         }
 
         [Fact]
@@ -209,8 +211,8 @@ namespace KNmIpconBD.Tests
             object pDataOUT;
             string pStError;
             Assert.Equal(1, knmIpcon.procesar(new object[] { "p" }, out pDataOUT, out pStError));
-            Assert.Equal(new object[] { "p" }, pDataOUT);
-            Assert.Equal("ana@# \"p\"", pStError);
+            Assert.Equal(new object[] { "ana@# \"p\"" }, pDataOUT);
+            Assert.Equal("ana@#", pStError);
         }
 
         [Fact]
@@ -220,8 +222,8 @@ namespace KNmIpconBD.Tests
             object pDataOUT;
             string pStError;
             Assert.Equal(1, knmIpcon.progreso(new object[] { "p" }, out pDataOUT, out pStError));
-            Assert.Equal(new object[] { "p" }, pDataOUT);
-            Assert.Equal("ana@# \"p\"", pStError);
+            Assert.Equal(new object[] { "ana@# \"p\"" }, pDataOUT);
+            Assert.Equal("ana@#", pStError);
         }
 
         [Fact]
@@ -232,7 +234,7 @@ namespace KNmIpconBD.Tests
             object pDataOUT;
             string pStError;
             Assert.Equal(1, knmIpcon.EjecutarSQL(new object[] { "SELECT 1" }, out pDataOUT, out pStError));
-            Assert.Equal("ana@# \"SELECT 1\"", pStError);
+            Assert.Equal(new object[] { "ana@# \"SELECT 1\"" }, pDataOUT);
         }
 
         [Fact]

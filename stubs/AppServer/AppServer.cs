@@ -44,7 +44,7 @@ namespace AppServer
         {
             if (usuario == null)
                 throw new FaultException("La sesion no ha ingresado: llame primero a ProgramLogin");
-            return usuario + "@" + empresa + "#" + programa + " " + string.Join(" ", recibido.Select(Texto));
+            return (usuario + "@" + empresa + "#" + programa + " " + string.Join(" ", recibido.Select(Texto))).TrimEnd();
         }
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
@@ -155,8 +155,8 @@ namespace AppServer
 
         private int Responder(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
-            pStError = Eco(pDataIN);
-            pDataOUT = pDataIN;
+            pDataOUT = new object[] { Eco(pDataIN) };
+            pStError = Eco();
             return pDataIN.Length;
         }
     }
