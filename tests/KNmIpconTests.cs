@@ -3,7 +3,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
-using KNmIpconBD;
 using Xunit;
 
 namespace KNmIpconBD.Tests
