@@ -46,6 +46,18 @@ namespace KNmIpconBD.Tests
             Assert.Equal(0, Login("ana", out pDataOUT, out pStError));
         }
 
+        private delegate int Llamada(object pDataIn, out object pDataOut, out string pStError);
+
+        private void Responde(Llamada llamada)
+        {
+            Login();
+            object pDataOUT;
+            string pStError;
+            Assert.Equal(2, llamada(new object[] { "SELECT ?", 7 }, out pDataOUT, out pStError));
+            Assert.Equal(new object[] { "ana@# \"SELECT ?\" 7" }, pDataOUT);
+            Assert.Equal("ana@#", pStError);
+        }
+
         private void CortarConexion()
         {
             host.Abort();
@@ -55,7 +67,7 @@ namespace KNmIpconBD.Tests
         #region trabajos
 
         [Fact]
-        public void Set_Appserver_points_later_calls_at_the_host_and_port()
+        public void Set_Appserver_opens_a_new_session_whose_fault_arrives_as_COMException_with_its_text()
         {
             Login();
             string otroPuerto = PuertoLibre();
@@ -63,6 +75,7 @@ namespace KNmIpconBD.Tests
             knmIpcon.Set_Appserver("localhost", otroPuerto);
             Exception ex = Record.Exception(() => knmIpcon.AS_GetProviderNames());
             otroHost.Abort();
+            Assert.IsType<COMException>(ex);
             Assert.Equal("La sesion no ha ingresado: llame primero a ProgramLogin", ex.Message);
         }
 
@@ -195,34 +208,19 @@ namespace KNmIpconBD.Tests
         [Fact]
         public void EjecutarSQL_returns_out_array_code_and_text()
         {
-            Login();
-            object pDataOUT;
-            string pStError;
-            Assert.Equal(2, knmIpcon.EjecutarSQL(new object[] { "SELECT ?", 7 }, out pDataOUT, out pStError));
-            Assert.Equal(new object[] { "ana@# \"SELECT ?\" 7" }, pDataOUT);
-            Assert.Equal("ana@#", pStError);
+            Responde(knmIpcon.EjecutarSQL);
         }
 
         [Fact]
         public void procesar_returns_out_array_code_and_text()
         {
-            Login();
-            object pDataOUT;
-            string pStError;
-            Assert.Equal(1, knmIpcon.procesar(new object[] { "p" }, out pDataOUT, out pStError));
-            Assert.Equal(new object[] { "ana@# \"p\"" }, pDataOUT);
-            Assert.Equal("ana@#", pStError);
+            Responde(knmIpcon.procesar);
         }
 
         [Fact]
         public void progreso_returns_out_array_code_and_text()
         {
-            Login();
-            object pDataOUT;
-            string pStError;
-            Assert.Equal(1, knmIpcon.progreso(new object[] { "p" }, out pDataOUT, out pStError));
-            Assert.Equal(new object[] { "ana@# \"p\"" }, pDataOUT);
-            Assert.Equal("ana@#", pStError);
+            Responde(knmIpcon.progreso);
         }
 
         [Fact]
@@ -234,13 +232,6 @@ namespace KNmIpconBD.Tests
             string pStError;
             Assert.Equal(1, knmIpcon.EjecutarSQL(new object[] { "SELECT 1" }, out pDataOUT, out pStError));
             Assert.Equal(new object[] { "ana@# \"SELECT 1\"" }, pDataOUT);
-        }
-
-        [Fact]
-        public void A_server_fault_arrives_as_COMException_with_its_text()
-        {
-            var ex = Assert.Throws<COMException>(() => knmIpcon.AS_GetProviderNames());
-            Assert.Equal("La sesion no ha ingresado: llame primero a ProgramLogin", ex.Message);
         }
 
         [Fact]
