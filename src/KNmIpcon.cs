@@ -289,6 +289,7 @@ namespace KNmIpconBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null) ((IClientChannel)com).Abort();
             com = new ServiceWrapper<KNmIpconBD.ServiceReference.IKNmIpconWCF>(valueA, valueB).Channel;
         }
 
