@@ -23,7 +23,7 @@ namespace KNmIpconBD
         /// <summary>
         /// Must be called first. It creates the channel that every other member uses.
         /// </summary>
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStServidor, string pStPuerto);
         /// <summary>
         /// Its input is stored and replayed automatically when a connection is re-established.
         /// </summary>

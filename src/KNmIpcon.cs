@@ -260,8 +260,8 @@ namespace KNmIpconBD
         /// them to log in again.
         /// </summary>
         string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
-        private string g_valueA;
-        private string g_valueB;
+        private string g_servidor;
+        private string g_puerto;
 #endregion
         #region metodos publicos
         public KNmIpcon()
@@ -274,7 +274,7 @@ namespace KNmIpconBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_puerto);
             // If the replayed login itself hits a transport failure or timeout, ProgramLogin
             // returns 0 instead of throwing. Execution then continues to the caller's retry on the
             // new channel.
@@ -285,12 +285,12 @@ namespace KNmIpconBD
         /// The arguments are stored so InicializaServer can build a new channel with the same
         /// values after a connection loss.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStPuerto)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_servidor = pStServidor;
+            g_puerto = pStPuerto;
             if (com != null) ((IClientChannel)com).Abort();
-            com = new ServiceWrapper<KNmIpconBD.ServiceReference.IKNmIpconWCF>(valueA, valueB).Channel;
+            com = new ServiceWrapper<KNmIpconBD.ServiceReference.IKNmIpconWCF>(pStServidor, pStPuerto).Channel;
         }
 
         public int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError)
