@@ -451,8 +451,7 @@ namespace KNmIpconBD
             try
             {
                 object[] pIn = (object[])pDataIN;
-                int rt = com.GenerarRMT(pIn);
-                return rt;
+                return com.GenerarRMT(pIn);
             }
             catch (FaultException ex)
             {
