@@ -64,7 +64,7 @@ namespace KNmIpconBD.Tests
             host = AppServer.AppServer.Abrir(puerto);
         }
 
-        #region trabajos
+        #region miembros
 
         [Fact]
         public void Set_Appserver_opens_a_new_session_whose_fault_arrives_as_COMException_with_its_text()
@@ -243,7 +243,7 @@ namespace KNmIpconBD.Tests
         }
 
         #endregion
-        #region reglas
+        #region conversiones y errores
 
         [Fact]
         public void AS_GetRecords_converts_Null_and_scalar_Params_and_null_CommandText()
